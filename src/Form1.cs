@@ -464,13 +464,11 @@ namespace SigIDp_csharp_net
 					axSigIDp1.SetLowResInclusion(false);
 
                     // Captures a print through the control and returns the image bytes. A null
-                    // return means the user closed the capture window. The output file is created
-                    // before that check, so cancelling still leaves an empty file at the chosen
-                    // path.
+                    // return means the user closed the capture window, and then no file is written.
                     bmpByteArray = (byte[])(axSigIDp1.BmpBufferBytes());
-                    fStream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write, FileShare.None);
                     if (bmpByteArray != null)
                     {
+                        fStream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write, FileShare.None);
                         fStream.Write(bmpByteArray, 0, bmpByteArray.Length);
                         fStream.Close();
 
@@ -490,7 +488,6 @@ namespace SigIDp_csharp_net
                     }
                     else
                     {
-                        fStream.Close();
                         MessageBox.Show("You have closed the capture window.", "", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
             }

@@ -120,6 +120,14 @@ namespace SigIDp_csharp_net.Tests
 		}
 
 		[Fact]
+		public void BmpBuffer_ClosedCaptureWindow_WritesNoFile()
+		{
+			Click("cmdInit");
+			Assert.Equal("You have closed the capture window.", Click("cmdBmpBuffer", Path.Combine(dir, "scan.bmp"), true));
+			Assert.False(File.Exists(Path.Combine(dir, "scan.bmp")));
+		}
+
+		[Fact]
 		public void ClosingTheWindow_ClosesTheSensor()
 		{
 			Click("cmdInit");
