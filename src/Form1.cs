@@ -449,7 +449,7 @@ namespace SigIDp_csharp_net
 			byte[] bmpByteArray;
 			byte[] bmpByteArrayLow;
 			string strLowFname;
-			var fStream = default(FileStream);
+			FileStream fStream;
 			SaveFileDialog dlg = new SaveFileDialog();
 			dlg.Title = "Save Fingerprint BMP";
 			dlg.Filter = "BMP Files (*.bmp)|*.bmp";
@@ -465,7 +465,7 @@ namespace SigIDp_csharp_net
 
                     // Captures a print through the control and returns the image bytes. A null
                     // return means the user closed the capture window, and then no file is written.
-                    bmpByteArray = (byte[])(axSigIDp1.BmpBufferBytes());
+                    bmpByteArray = (byte[])axSigIDp1.BmpBufferBytes();
                     if (bmpByteArray != null)
                     {
                         fStream = new FileStream(dlg.FileName, FileMode.Create, FileAccess.Write, FileShare.None);
@@ -476,7 +476,7 @@ namespace SigIDp_csharp_net
                         {
                             // The low-res buffer is read only after the full-size capture has
                             // returned data, and only when the box is checked.
-                            bmpByteArrayLow = (byte[])(axSigIDp1.BmpBufferBytesLowRes());
+                            bmpByteArrayLow = (byte[])axSigIDp1.BmpBufferBytesLowRes();
                             // Cuts the last four characters, e.g. "C:\p\thumb.bmp" becomes
                             // "C:\p\thumb" + "lowres.bmp" = "C:\p\thumblowres.bmp". This assumes
                             // the name ends in a three-letter extension.
