@@ -254,7 +254,7 @@ namespace SigIDp_csharp_net
 					// Strips a four-character extension and appends "lowres" without one, e.g.
 					// "scan.bmp" gives "scanlowres". The control is handed this base path for the
 					// low-res copy.
-					strLow = (dlg.FileName).Substring(0,(dlg.FileName).Length-4) + "lowres";
+					strLow = dlg.FileName.Substring(0,dlg.FileName.Length-4) + "lowres";
 					axSigIDp1.SetLowResInclusionFilepath(strLow);
 				}
 				else
@@ -313,7 +313,7 @@ namespace SigIDp_csharp_net
 
 			// The control reports milliseconds, and this converts them to seconds, e.g. 1500 gives
 			// 1.5. Exactly 1 selects the singular "second".
-			cur = (axSigIDp1.GetDialogDelay() / 1000d);
+			cur = axSigIDp1.GetDialogDelay() / 1000d;
 			if (cur != 1)
 			{
 				MessageBox.Show("The current delay is " + cur + " seconds.", "Current Dialog Delay", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -368,7 +368,7 @@ namespace SigIDp_csharp_net
 				if (chkLowRes.Checked)
 				{
 					axSigIDp1.SetLowResInclusion(true);
-					strLow = (dlg.FileName).Substring(0,(dlg.FileName).Length-4) + "lowres";
+					strLow = dlg.FileName.Substring(0,dlg.FileName.Length-4) + "lowres";
 					axSigIDp1.SetLowResInclusionFilepath(strLow);
 				}
 				else
@@ -407,7 +407,7 @@ namespace SigIDp_csharp_net
 				if (chkLowRes.Checked)
 				{
 					axSigIDp1.SetLowResInclusion(true);
-					strLow = (dlg.FileName).Substring(0,(dlg.FileName).Length-4) + "lowres";
+					strLow = dlg.FileName.Substring(0,dlg.FileName.Length-4) + "lowres";
 					axSigIDp1.SetLowResInclusionFilepath(strLow);
 				}
 				else
@@ -480,7 +480,7 @@ namespace SigIDp_csharp_net
                             // Cuts the last four characters, e.g. "C:\p\thumb.bmp" becomes
                             // "C:\p\thumb" + "lowres.bmp" = "C:\p\thumblowres.bmp". This assumes
                             // the name ends in a three-letter extension.
-                            strLowFname = (dlg.FileName).Substring(0, (dlg.FileName).Length - 4) + "lowres.bmp";
+                            strLowFname = dlg.FileName.Substring(0, dlg.FileName.Length - 4) + "lowres.bmp";
                             fStream = new FileStream(strLowFname, FileMode.Create, FileAccess.Write, FileShare.None);
                             fStream.Write(bmpByteArrayLow, 0, bmpByteArrayLow.Length);
                             fStream.Close();
