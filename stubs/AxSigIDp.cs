@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace AxSIGIDPLib
 {
-	public class AxSigIDp : System.Windows.Forms.Control, System.ComponentModel.ISupportInitialize
+	public class AxSigIDp : Control, System.ComponentModel.ISupportInitialize
 	{
 		private bool open;
 		private int delay = 2000;
@@ -17,7 +17,7 @@ namespace AxSIGIDPLib
 		private string lowResPath;
 		private Bitmap capture;
 
-		public System.Windows.Forms.AxHost.State OcxState { get; set; }
+		public AxHost.State OcxState { get; set; }
 
 		public void BeginInit()
 		{
